@@ -138,7 +138,7 @@ namespace Common
             DateTime SDate = new DateTime(1, 1, 1);
             try
             {
-                SDate = DateTime.Parse(DDate,CultureInfo.CreateSpecificCulture("en-CA"));
+                SDate = DateTime.Parse(DDate,CultureInfo.CreateSpecificCulture("en-GB"));
                 return SDate;
             }
             catch
