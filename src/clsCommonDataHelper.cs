@@ -6,8 +6,8 @@ namespace Common
 {
     /// <summary>
     /// Data-access helper for one account; every public method clears the error state first and, on
-    /// failure, sets ErrorFlag and ErrorLog and returns a sentinel (null, false, -1, 0 or the error
-    /// text) instead of throwing.
+    /// failure, sets ErrorFlag and ErrorLog and returns a sentinel (null, false, -1, 0 or an empty
+    /// string) instead of throwing.
     /// </summary>
     class clsCommonDataHelper
     {
@@ -742,9 +742,7 @@ namespace Common
             {
                 vErrorFlag = true;
                 vErrorLog = "DB_GetDateFormate :" + ex.Message;
-                // On failure the error text itself is returned as the format, so callers must
-                // check ErrorFlag before using the value.
-                return vErrorLog;
+                return String.Empty;
             }
         }
 
