@@ -20,7 +20,7 @@ namespace SqlServerStandIn
 
     class Engine
     {
-        static readonly Regex Procedure = new Regex(@"\bCREATE\s+PROC(?:EDURE)?\s+(?:\[?dbo\]?\.)?\[?(\w+)\]?.*?\bAS\b(.*)$",
+        static readonly Regex Procedure = new Regex(@"\bCREATE\s+PROC(?:EDURE)?\s+(\w+).*?\bAS\b(.*)$",
             RegexOptions.Singleline | RegexOptions.IgnoreCase);
         static readonly Regex Identity = new Regex(@"\w+\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)(\s+PRIMARY\s+KEY)?", RegexOptions.IgnoreCase);
 

@@ -165,7 +165,7 @@ namespace SqlServerStandIn
             }
             if (procedure != null)
             {
-                Run(w, database, true, procedure, engine.ProcedureBody(procedure.Split('.').Last()), parameters);
+                Run(w, database, true, procedure, engine.ProcedureBody(procedure), parameters);
                 return;
             }
             // sp_executesql: the statement, its declarations, then the named values.
