@@ -54,6 +54,13 @@ namespace Common.Tests
             return tbl.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[name])).OrderBy(v => v).ToArray();
         }
 
+        /// <summary>Time zones 1, India Standard Time, and 2, UTC.</summary>
+        void AddTimeZones(int account)
+        {
+            db.Sql(account, "INSERT INTO TimeZoneMaster (TimeZones, TimeZonesId) VALUES (@p0, @p1), (@p2, @p3)",
+                "(GMT+05:30) Chennai, Kolkata, Mumbai, New Delhi", "India Standard Time", "(GMT) Coordinated Universal Time", "UTC");
+        }
+
         [Fact]
         public void The_recently_used_list_keeps_the_four_newest_items()
         {
@@ -92,8 +99,7 @@ namespace Common.Tests
             foreach (string name in new[] { "India", "Indonesia", "Japan" }) db.Sql(account, "INSERT INTO Country (Country_Name) VALUES (@p0)", name);
             db.Sql(account, "INSERT INTO Currency (Currency_Code, Currency_Name) VALUES (@p0, @p1), (@p2, @p3), (@p4, @p5)",
                 "INR", "Indian Rupee", "IDR", "Indonesian Rupiah", "USD", "US Dollar");
-            db.Sql(account, "INSERT INTO TimeZoneMaster (TimeZones, TimeZonesId) VALUES (@p0, @p1), (@p2, @p3)",
-                "(GMT+05:30) Chennai, Kolkata, Mumbai, New Delhi", "India Standard Time", "(GMT) Coordinated Universal Time", "UTC");
+            AddTimeZones(account);
             foreach (string role in new[] { "Developer", "Senior Developer", "Manager" }) db.Sql(account, "INSERT INTO JobRole (RoleName) VALUES (@p0)", role);
             clsComman c = new clsComman(account);
 
@@ -120,8 +126,7 @@ namespace Common.Tests
         public void A_branch_local_time_follows_its_time_zone()
         {
             int account = db.NewAccount();
-            db.Sql(account, "INSERT INTO TimeZoneMaster (TimeZones, TimeZonesId) VALUES (@p0, @p1), (@p2, @p3)",
-                "(GMT+05:30) Chennai, Kolkata, Mumbai, New Delhi", "India Standard Time", "(GMT) Coordinated Universal Time", "UTC");
+            AddTimeZones(account);
             db.Sql(account, "INSERT INTO Branch (BranchName, TimeZoneId) VALUES (@p0, 1), (@p1, 2)", "Pune", "London");
             clsComman c = new clsComman(account);
 
