@@ -112,6 +112,7 @@ namespace Common
         {
             try
             {
+                ClearErrors();
                 DataTable dt = new DataTable();
                 dt.Columns.Add("Type", typeof(System.String));
                 dt.Columns.Add("Oldvalue", typeof(System.String));

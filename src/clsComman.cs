@@ -447,17 +447,22 @@ namespace Common
         {
             try
             {
+                ClearErrors();
                 string vSubject = "Obvoro Username and Password";
                 String vBody = GenerateAddEmpHTML(vAccountId,vEmpCode,vPassword);
+                if (this.vErrorFlag)
+                {
+                    throw new Exception(this.vErrorLog);
+                }
 
-                MailMessage mail = new MailMessage();
+                using MailMessage mail = new MailMessage();
                 mail.From = new MailAddress("system@taraswms.example", "Obvoro WMS");
                 mail.To.Add(new MailAddress(vto));
                 mail.ReplyTo = new MailAddress("system@taraswms.example");
                 mail.IsBodyHtml = true;
                 mail.Body = vBody;
                 mail.Subject = vSubject;
-                SmtpClient smtpClient = new SmtpClient("127.0.0.1", 25);
+                using SmtpClient smtpClient = new SmtpClient("127.0.0.1", 25);
                 smtpClient.Send(mail);
                 return true;
             }
@@ -474,17 +479,18 @@ namespace Common
         {
             try
             {
+                ClearErrors();
                 string vSubject = "Obvoro Username and Password";
                 String vBody = GenerateReportHTML(vPassword);
 
-                MailMessage mail = new MailMessage();
+                using MailMessage mail = new MailMessage();
                 mail.From = new MailAddress("system@taraswms.example", "Obvoro WMS");
                 mail.To.Add(new MailAddress(vto));
                 mail.ReplyTo = new MailAddress("system@taraswms.example");
                 mail.IsBodyHtml = true;
                 mail.Body = vBody;
                 mail.Subject = vSubject;
-                SmtpClient smtpClient = new SmtpClient("127.0.0.1", 25);
+                using SmtpClient smtpClient = new SmtpClient("127.0.0.1", 25);
                 smtpClient.Send(mail);
                 return true;
             }
@@ -500,16 +506,17 @@ namespace Common
         {
             try
             {
+                ClearErrors();
                 string vBody1 = vBody;
 
-                MailMessage mail = new MailMessage();
+                using MailMessage mail = new MailMessage();
                 mail.From = new MailAddress("system@taraswms.example", "Obvoro WMS");
                 mail.To.Add(new MailAddress(vto));
                 mail.ReplyTo = new MailAddress("system@taraswms.example");
                 mail.IsBodyHtml = true;
                 mail.Body = vBody1;
                 mail.Subject = vSubject;
-                SmtpClient smtpClient = new SmtpClient("127.0.0.1", 25);
+                using SmtpClient smtpClient = new SmtpClient("127.0.0.1", 25);
                 smtpClient.Send(mail);
                 return true;
             }
@@ -1046,6 +1053,7 @@ namespace Common
         {
             try
             {
+                ClearErrors();
                 bool bRetVal = objclsDataHelp.AddMobileErrorLog( vEmpId, vDateTime, vMessage);
                 if (!bRetVal)
                 {
