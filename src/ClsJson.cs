@@ -100,8 +100,7 @@ namespace Common
 
         private String giveJson(Object convertme)
         {
-            String str = Jayrock.Json.Conversion.JsonConvert.ExportToString(convertme);
-            return str;
+            return Jayrock.Json.Conversion.JsonConvert.ExportToString(convertme);
         }
 
         /// <summary>
@@ -133,7 +132,7 @@ namespace Common
                         // Values are compared as strings, so 1 and "1" count as equal.
                         if (Convert.ToString(oJsonOld[varrKey[vKey]]) != Convert.ToString(oJsonNew[varrKey[vKey]]))
                         {
-                            dt.Rows.Add(Convert.ToString(varrKey[vKey]),   Convert.ToString(oJsonOld[varrKey[vKey]]),    Convert.ToString(oJsonNew[varrKey[vKey]]));
+                            dt.Rows.Add(varrKey[vKey], Convert.ToString(oJsonOld[varrKey[vKey]]), Convert.ToString(oJsonNew[varrKey[vKey]]));
                         }
                     }
                 }

@@ -269,9 +269,7 @@ namespace Common
             {
                 ClearErrors();
 
-                DataTable vdtbl = new DataTable();
-
-                vdtbl = objclsDataHelp.GetRoleMRUList(vEmpId);
+                DataTable vdtbl = objclsDataHelp.GetRoleMRUList(vEmpId);
 
                 if (vdtbl == null)
                 {
@@ -507,14 +505,12 @@ namespace Common
             try
             {
                 ClearErrors();
-                string vBody1 = vBody;
-
                 using MailMessage mail = new MailMessage();
                 mail.From = new MailAddress("system@taraswms.example", "Obvoro WMS");
                 mail.To.Add(new MailAddress(vto));
                 mail.ReplyTo = new MailAddress("system@taraswms.example");
                 mail.IsBodyHtml = true;
-                mail.Body = vBody1;
+                mail.Body = vBody;
                 mail.Subject = vSubject;
                 using SmtpClient smtpClient = new SmtpClient("127.0.0.1", 25);
                 smtpClient.Send(mail);
@@ -993,39 +989,30 @@ namespace Common
                         {
                             if (gmtdata == "+")
                             {
-                                DateTime vgmtutcDateTime = DateTime.UtcNow;
-                                DateTime vgmtutcDateTime1 = DateTime.Parse(Convert.ToString(vgmtutcDateTime));
+                                DateTime vgmtutcDateTime = DateTime.Parse(Convert.ToString(DateTime.UtcNow));
 
-                                TimeSpan t = default(TimeSpan);
-                                t = TimeSpan.Parse(gmttime);
+                                TimeSpan t = TimeSpan.Parse(gmttime);
 
-                                DateTime vgmtutcDateTime11 = vgmtutcDateTime1 + t;
-                                vInDate = vgmtutcDateTime11;
+                                vInDate = vgmtutcDateTime + t;
                                 
                             }
                             if (gmtdata == "-")
                             {
-                                DateTime vgmtutcDateTime = DateTime.UtcNow;
-                                DateTime vgmtutcDateTime1 = DateTime.Parse(Convert.ToString(vgmtutcDateTime));
+                                DateTime vgmtutcDateTime = DateTime.Parse(Convert.ToString(DateTime.UtcNow));
 
-                                TimeSpan t = default(TimeSpan);
-                                t = TimeSpan.Parse(gmttime);
+                                TimeSpan t = TimeSpan.Parse(gmttime);
 
-                                DateTime vgmtutcDateTime11 = vgmtutcDateTime1 - t;
-                                vInDate = vgmtutcDateTime11;
+                                vInDate = vgmtutcDateTime - t;
                             }
                         }
 
                         if (gmtdata == ")")
                         {
-                            DateTime vgmtutcDateTime = DateTime.UtcNow;
-                            DateTime vgmtutcDateTime1 = DateTime.Parse(Convert.ToString(vgmtutcDateTime));
+                            DateTime vgmtutcDateTime = DateTime.Parse(Convert.ToString(DateTime.UtcNow));
 
-                            TimeSpan t = default(TimeSpan);
-                            t = TimeSpan.Parse("00:00");
+                            TimeSpan t = TimeSpan.Parse("00:00");
 
-                            DateTime vgmtutcDateTime11 = vgmtutcDateTime1 + t;
-                            vInDate = vgmtutcDateTime11;
+                            vInDate = vgmtutcDateTime + t;
 
                         }
 
