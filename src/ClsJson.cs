@@ -73,7 +73,7 @@ namespace Common
             try
             {
                 ClearErrors();
-                Dictionary<string, string> selectedItem = new Dictionary<string, string>();
+                Dictionary<string, string> rowValues = new Dictionary<string, string>();
                 foreach (DataRow dsRow in tblJsonKey.Rows)
                 {
                     foreach (DataColumn Col in tblJsonKey.Columns)
@@ -85,10 +85,10 @@ namespace Common
 
                         // Dictionary.Add throws on a repeated key, so a second row fails the call
                         // and returns null rather than merging rows.
-                        selectedItem.Add(keysName, keysValue);
+                        rowValues.Add(keysName, keysValue);
                     }
                 }
-                return giveJson(selectedItem);
+                return giveJson(rowValues);
             }
             catch (Exception ex)
             {

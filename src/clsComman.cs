@@ -97,14 +97,14 @@ namespace Common
 
             try
             {
-                DateTime vvStrDOB;
+                DateTime vDOB;
 
-                if (!DateTime.TryParse(vStrDOB, out vvStrDOB))
+                if (!DateTime.TryParse(vStrDOB, out vDOB))
                 {
                     throw new Exception("Invalid Date");
                 }
 
-                return vvStrDOB;
+                return vDOB;
             }
             catch (Exception ex)
             {
@@ -236,9 +236,9 @@ namespace Common
 
                     vdv.Sort = "ADate ASC";
 
-                    DataTable vdtbll = vdv.ToTable();
+                    DataTable vdtblSorted = vdv.ToTable();
 
-                    bool bretVal = DeleteMRUList(System.Convert.ToInt32(vdtbll.Rows[0]["Id"]));
+                    bool bretVal = DeleteMRUList(System.Convert.ToInt32(vdtblSorted.Rows[0]["Id"]));
 
                     if (!bretVal)
                     {
@@ -479,7 +479,7 @@ namespace Common
             {
                 ClearErrors();
                 string vSubject = "Obvoro Username and Password";
-                String vBody = GenerateReportHTML(vPassword);
+                String vBody = GenerateResetPasswordHTML(vPassword);
 
                 using MailMessage mail = new MailMessage();
                 mail.From = new MailAddress("system@taraswms.example", "Obvoro WMS");
@@ -591,7 +591,7 @@ namespace Common
         }
 
 
-        String GenerateReportHTML(string vPassword)
+        String GenerateResetPasswordHTML(string vPassword)
         {
             try
             {
@@ -1016,8 +1016,8 @@ namespace Common
 
                         }
 
-                        TimeZoneInfo easternZone = TimeZoneInfo.FindSystemTimeZoneById(vTimeZonesId);
-                        bool isDaylightSavings = easternZone.IsDaylightSavingTime(vInDate);
+                        TimeZoneInfo branchZone = TimeZoneInfo.FindSystemTimeZoneById(vTimeZonesId);
+                        bool isDaylightSavings = branchZone.IsDaylightSavingTime(vInDate);
                         if (isDaylightSavings)
                         {
                             vInDate = vInDate.AddHours(1);
@@ -1065,11 +1065,11 @@ namespace Common
                 JsonArray jsonArray = JsonConvert.Import<JsonArray>(vJsonErrorLog);
                 for (int i = 0; i < jsonArray.Length; i++)
                 {
-                    JsonObject jsonOverTimepObject = JsonConvert.Import<JsonObject>(jsonArray[i].ToString());
+                    JsonObject jsonErrorLogObject = JsonConvert.Import<JsonObject>(jsonArray[i].ToString());
                    
 
-                    bool bRetval = objclsDataHelp.AddMobileErrorLog(Convert.ToInt32(jsonOverTimepObject["EmpId"].ToString()),
-                        Convert.ToDateTime(jsonOverTimepObject["DateTime"]), Convert.ToString(jsonOverTimepObject["ErrorMessage"]));
+                    bool bRetval = objclsDataHelp.AddMobileErrorLog(Convert.ToInt32(jsonErrorLogObject["EmpId"].ToString()),
+                        Convert.ToDateTime(jsonErrorLogObject["DateTime"]), Convert.ToString(jsonErrorLogObject["ErrorMessage"]));
                     if (!bRetval)
                     {
                         if (objclsDataHelp.ErrorFlag)
@@ -1385,8 +1385,8 @@ namespace Common
 
         public string GetFilePath(string FolderName)
         {
-            string vEATTemplateName = @"C:\tmo\SYSTARAS";
-            string vFilePath = Path.Combine(vEATTemplateName, FolderName);
+            string vRootFolder = @"C:\tmo\SYSTARAS";
+            string vFilePath = Path.Combine(vRootFolder, FolderName);
             return vFilePath;
         }
     }
