@@ -93,7 +93,7 @@ namespace Common
 
         public DateTime StoreDate(string vStrDOB)
         {
-            DateTime vOutDate = new DateTime(1, 1, 1);
+            DateTime vOutDate = DateTime.MinValue;
 
             try
             {
@@ -135,7 +135,7 @@ namespace Common
         /// <param name="DDate"> Accepts the string in format dd/mm/yyyy hh:mm:ss</param>
         public DateTime StoreDateTime(String DDate)
         {
-            DateTime SDate = new DateTime(1, 1, 1);
+            DateTime SDate = DateTime.MinValue;
             try
             {
                 SDate = DateTime.Parse(DDate,CultureInfo.CreateSpecificCulture("en-GB"));
@@ -1010,7 +1010,7 @@ namespace Common
                         {
                             DateTime vgmtutcDateTime = DateTime.Parse(Convert.ToString(DateTime.UtcNow));
 
-                            TimeSpan t = TimeSpan.Parse("00:00");
+                            TimeSpan t = TimeSpan.Zero;
 
                             vInDate = vgmtutcDateTime + t;
 
