@@ -1,6 +1,6 @@
 // Part of the SQL Server stand-in: the TDS protocol, as much of it as System.Data.SqlClient uses
 // for PRELOGIN (no encryption), LOGIN7 (no password check), SQL batches, stored-procedure calls
-// and parameterised text commands (sp_executesql). The wire facts are in ../shared/tds-notes.md.
+// and parameterised text commands (sp_executesql).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
